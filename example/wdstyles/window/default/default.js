@@ -1,0 +1,1 @@
+function defaultPreloadImage(folder) {}
