@@ -537,8 +537,8 @@ namespace DrameTec.Window
         {
             // Builds a global variable named after the control ID, plus an init<ID> function that
             // constructs the browser Dialog. The control ID must therefore be a valid script
-            // identifier. Title, IconPath and the event scripts are inserted without escaping, so
-            // a quote in Title or IconPath ends the string literal.
+            // identifier. Title and IconPath go through Window.JsEncode; the event scripts are
+            // inserted without escaping.
             StringBuilder sb = new StringBuilder();
             sb.Append("<script type='text/javascript' >");
             sb.AppendFormat("var {0};", wID);
@@ -557,9 +557,9 @@ namespace DrameTec.Window
             sb.Append(",");
             sb.AppendFormat("'{0}'", wID + "_content");
             sb.Append(",");
-            sb.AppendFormat("'{0}'", Title);
+            sb.AppendFormat("'{0}'", Window.JsEncode(Title));
             sb.Append(",");
-            sb.AppendFormat("'{0}'", IconPath);
+            sb.AppendFormat("'{0}'", Window.JsEncode(IconPath));
             sb.Append(",");
             sb.AppendFormat("'{0}'", Position);
             sb.Append(",");

@@ -820,7 +820,7 @@ namespace DrameTec.Window
 		}
 
 		// Encode a value for use inside a quoted JavaScript string literal
-		private static string JsEncode(string value) {
+		internal static string JsEncode(string value) {
 			// A null value becomes an empty string, so a null Title or Status renders as ''.
 			if (value == null) return "";
 			StringBuilder _sb = new StringBuilder(value.Length);
