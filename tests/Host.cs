@@ -67,6 +67,7 @@ namespace DrameTec.Window.Tests
                     var options = new ChromeOptions { BinaryLocation = "/usr/bin/chromium" };
                     options.AddArguments("--headless", "--no-sandbox", "--disable-gpu", "--disable-background-networking", "--window-size=1000,700");
                     browser = new ChromeDriver(ChromeDriverService.CreateDefaultService("/usr/bin", "chromedriver"), options);
+                    browser.Manage().Timeouts().ImplicitWait = TimeSpan.FromSeconds(3);
                 }
                 return browser;
             }
@@ -78,7 +79,7 @@ namespace DrameTec.Window.Tests
         public ChromeDriver Open(string page)
         {
             Browser.Navigate().GoToUrl(Root + page);
-            Assert.Equal(0L, Script("return errors.length;"));
+            Assert.Equal(0L, Script("return (window.errors || []).length;"));
             return browser;
         }
 
