@@ -2,17 +2,10 @@
 // Width or height 0 fits the content; Position SCREEN_CENTER centres it in the visible page.
 function Dialog(id, styleRootFolder, style, containerId, contentId, title, iconPath, position, onInit, onPreOpen, onOpen, onDrag, onPreClose, onClose, left, top, width, height, opacity, pageOpacity, zIndex, visibleOnLoad, isModal, isDraggable, showCloseButton) {
     var self = this, wm = oWindowManager;
-    this.id = id;
+    wm.keep(this, id, opacity, pageOpacity, isModal, onPreOpen, onOpen, onPreClose, onClose);
     this.position = position;
     this.left = left;
     this.top = top;
-    this.opacity = opacity;
-    this.pageOpacity = pageOpacity;
-    this.isModal = isModal;
-    this.onPreOpen = onPreOpen;
-    this.onOpen = onOpen;
-    this.onPreClose = onPreClose;
-    this.onClose = onClose;
 
     wm.frame(this, document.getElementById(containerId), style, title, iconPath, showCloseButton ? function () { self.Close(); } : null);
     var content = document.getElementById(contentId);

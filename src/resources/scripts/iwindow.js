@@ -2,17 +2,10 @@
 // Left and top are measured from the element relativeElementId when it is set, else from the page.
 function IWindow(id, styleRootFolder, style, relativeElementId, containerId, contentId, initialMode, title, iconPath, url, overflow, status, left, top, width, height, minWidth, minHeight, opacity, pageOpacity, visibleOnLoad, isDraggable, isResizable, isModal, showCloseButton, showMinimizeButton, showMaximizeButton, showStatusBar, onInit, onPreOpen, onOpen, onDrag, onResize, onPreClose, onClose) {
     var self = this, wm = oWindowManager;
-    this.id = id;
+    wm.keep(this, id, opacity, pageOpacity, isModal, onPreOpen, onOpen, onPreClose, onClose);
     this.title = title;
     this.url = url;
     this.status = status;
-    this.opacity = opacity;
-    this.pageOpacity = pageOpacity;
-    this.isModal = isModal;
-    this.onPreOpen = onPreOpen;
-    this.onOpen = onOpen;
-    this.onPreClose = onPreClose;
-    this.onClose = onClose;
     var base = relativeElementId ? document.getElementById(relativeElementId).getBoundingClientRect() : null;
     this.baseX = base ? Math.round(base.left + window.pageXOffset) : 0;
     this.baseY = base ? Math.round(base.top + window.pageYOffset) : 0;

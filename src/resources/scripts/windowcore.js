@@ -27,6 +27,18 @@ window.oWindowManager = window.oWindowManager || {
         }
     },
 
+    // Keeps what show() and Open() or Close() read.
+    keep: function (owner, id, opacity, pageOpacity, isModal, onPreOpen, onOpen, onPreClose, onClose) {
+        owner.id = id;
+        owner.opacity = opacity;
+        owner.pageOpacity = pageOpacity;
+        owner.isModal = isModal;
+        owner.onPreOpen = onPreOpen;
+        owner.onOpen = onOpen;
+        owner.onPreClose = onPreClose;
+        owner.onClose = onClose;
+    },
+
     el: function (tag, className, parent) {
         var e = document.createElement(tag);
         e.className = className;
