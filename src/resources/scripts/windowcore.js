@@ -123,7 +123,7 @@ window.oWindowManager = window.oWindowManager || {
             var x = e.clientX, y = e.clientY;
             onStart();
             document.onmousemove = function (m) {
-                onMove(m.clientX - x, m.clientY - y);
+                onMove(Math.round(m.clientX - x), Math.round(m.clientY - y));
                 return false;
             };
             document.onmouseup = function () {
