@@ -1,13 +1,13 @@
 // The browser side of the Dialog control, built by the init script that Dialog.initScript writes.
 // Width or height 0 fits the content; Position SCREEN_CENTER centres it in the visible page.
 function Dialog(id, styleRootFolder, style, containerId, contentId, title, iconPath, position, onInit, onPreOpen, onOpen, onDrag, onPreClose, onClose, left, top, width, height, opacity, pageOpacity, zIndex, visibleOnLoad, isModal, isDraggable, showCloseButton) {
-    var self = this, wm = oWindowManager;
+    var wm = oWindowManager;
     wm.keep(this, id, opacity, pageOpacity, isModal, onPreOpen, onOpen, onPreClose, onClose);
     this.position = position;
     this.left = left;
     this.top = top;
 
-    wm.frame(this, document.getElementById(containerId), style, title, iconPath, showCloseButton ? function () { self.Close(); } : null);
+    wm.frame(this, document.getElementById(containerId), style, title, iconPath, showCloseButton);
     var content = document.getElementById(contentId);
     this.body.appendChild(content);
     content.style.display = "";

@@ -10,7 +10,7 @@ function IWindow(id, styleRootFolder, style, relativeElementId, containerId, con
     this.baseX = base ? Math.round(base.left + window.pageXOffset) : 0;
     this.baseY = base ? Math.round(base.top + window.pageYOffset) : 0;
 
-    wm.frame(this, document.getElementById(containerId), style, title, iconPath, showCloseButton ? function () { self.Close(); } : null);
+    wm.frame(this, document.getElementById(containerId), style, title, iconPath, showCloseButton);
     if (showMaximizeButton) wm.button(this, "wdMax", "\u25a1", function () { self.maximize(); });
     if (url != null) {
         var page = document.getElementById(id + "_ct");

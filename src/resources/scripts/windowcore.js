@@ -47,8 +47,8 @@ window.oWindowManager = window.oWindowManager || {
     },
 
     // Builds a frame in the style's class: title bar (icon, title, buttons), body, and the page
-    // cover beside it. onClose, when given, draws the close button.
-    frame: function (owner, container, style, title, iconPath, onClose) {
+    // cover beside it, and the close button when showCloseButton.
+    frame: function (owner, container, style, title, iconPath, showCloseButton) {
         var f = this.el("div", style + " wdFrame", container);
         f.style.position = "absolute";
         f.style.display = "none";
@@ -59,7 +59,7 @@ window.oWindowManager = window.oWindowManager || {
         if (iconPath) this.el("img", "wdIcon", owner.bar).src = iconPath;
         this.el("span", "wdTitle", owner.bar).appendChild(document.createTextNode(title));
         owner.buttons = this.el("span", "wdButtons", owner.bar);
-        if (onClose) this.button(owner, "wdClose", "\u00d7", onClose);
+        if (showCloseButton) this.button(owner, "wdClose", "\u00d7", function () { owner.Close(); });
         owner.body = this.el("div", "wdBody", f);
         var wm = this;
         f.onmousedown = function () { wm.front(owner); };
