@@ -46,8 +46,8 @@ window.oWindowManager = window.oWindowManager || {
         return e;
     },
 
-    // Builds a frame in the style's class: title bar (icon, title, buttons), body, and the page
-    // cover beside it, and the close button when showCloseButton.
+    // Builds a frame in the style's class, at the owner's opacity: title bar (icon, title, buttons),
+    // body, and the page cover beside it, and the close button when showCloseButton.
     frame: function (owner, container, style, title, iconPath, showCloseButton) {
         var f = this.el("div", style + " wdFrame", container);
         f.style.position = "absolute";
@@ -55,6 +55,8 @@ window.oWindowManager = window.oWindowManager || {
         owner.frame = f;
         owner.cover = this.el("div", style + " wdCover", container);
         owner.cover.style.display = "none";
+        this.opacity(f, owner.opacity);
+        this.opacity(owner.cover, owner.pageOpacity);
         owner.bar = this.el("div", "wdTitleBar", f);
         if (iconPath) this.el("img", "wdIcon", owner.bar).src = iconPath;
         this.el("span", "wdTitle", owner.bar).appendChild(document.createTextNode(title));
@@ -88,13 +90,11 @@ window.oWindowManager = window.oWindowManager || {
         owner.cover.style.zIndex = zIndex - 1;
     },
 
-    // Shows or hides the frame, and the cover at pageOpacity when the frame is modal.
+    // Shows or hides the frame, and the cover when the frame is modal.
     show: function (owner, visible) {
         owner.visible = visible;
         owner.frame.style.display = visible ? "" : "none";
         owner.cover.style.display = visible && owner.isModal ? "" : "none";
-        this.opacity(owner.cover, owner.pageOpacity);
-        this.opacity(owner.frame, owner.opacity);
     },
 
     // Runs a pre-handler, then the change, then the handler; a pre-handler that returns false
