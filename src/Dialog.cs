@@ -479,12 +479,15 @@ namespace DrameTec.Window
                 writer.Write(@"<link rel='StyleSheet' media='all' type='text/css' href='{0}'>", this.StyleRootFolder + "/" + (Style == "" ? "default" : Style) + "/" + (Style == "" ? "default" : Style) + ".css");
 
                 js = new StringBuilder();
-                shortScriptPath = this.StyleFolder + "/" + this.Style + ".js";
+                // An empty style falls back to the "default" style, in the folder of the style sheet above.
+                String styleName = Style == "" ? "default" : Style;
+                String styleFolder = Style == "" ? this.StyleRootFolder + "/default" : this.StyleFolder;
+                shortScriptPath = styleFolder + "/" + styleName + ".js";
                 js.Append("<script type='text/javascript' src='" + shortScriptPath + "'></script>");
-                // This calls the style script's function named "<Style>PreloadImage". The style's
-                // folder name must therefore be a valid script identifier that matches the
-                // function the script defines.
-                js.Append("<script type='text/javascript'>" + Style + "PreloadImage('" + this.StyleFolder + "');</script>");
+                // This calls the style script's function named "<Style>PreloadImage" when the script
+                // defines it. The style's folder name must therefore be a valid script identifier
+                // that matches the function the script defines.
+                js.Append("<script type='text/javascript'>if (typeof " + styleName + "PreloadImage != \"undefined\") " + styleName + "PreloadImage('" + styleFolder + "');</script>");
                 if (!pageCheck || CheckAjaxPageInheritance())
                 {
                     writer.Write(js);

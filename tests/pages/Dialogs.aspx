@@ -26,6 +26,8 @@
         <dt:Dialog ID="pinned" runat="server" Title="Pinned" IsDraggable="false" StyleFolder="~/wdstyles/window/default">
             Pinned
         </dt:Dialog>
+        <%-- No StyleFolder: the dialog falls back to the default style without a script error. --%>
+        <dt:Dialog ID="unstyled" runat="server" Title="Unstyled" />
         <dt:Dialog ID="failing" runat="server" OnClientInit="throw 'broken init';" StyleFolder="~/wdstyles/window/default" />
     </form>
 </body>
