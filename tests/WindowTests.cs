@@ -78,7 +78,10 @@ namespace DrameTec.Window.Tests
             Drag(host.Frame("win1").FindElement(By.ClassName("wdTitleBar")), 40, 30);
             Drag(host.Frame("win1").FindElement(By.ClassName("wdGrip")), 50, 20);
             host.Frame("win2").FindElement(By.ClassName("wdClose")).Click();
-            browser.FindElement(By.Id("submit")).Click();
+            IWebElement submit = browser.FindElement(By.Id("submit"));
+            submit.Click();
+            // The posted page is read only once the old one is gone.
+            new OpenQA.Selenium.Support.UI.WebDriverWait(browser, System.TimeSpan.FromSeconds(10)).Until(b => { try { return !submit.Enabled; } catch (StaleElementReferenceException) { return true; } });
 
             Assert.Equal("60", browser.FindElement(By.Id("h_win1_left")).GetAttribute("value"));
             Assert.Equal(new System.Drawing.Point(160, 120), host.Frame("win1").Location);
@@ -92,7 +95,9 @@ namespace DrameTec.Window.Tests
             var browser = host.Open("Ajax.aspx");
             string before = host.Frame("ajaxWin").Text;
             browser.FindElement(By.Id("refresh")).Click();
-            new OpenQA.Selenium.Support.UI.WebDriverWait(browser, System.TimeSpan.FromSeconds(10)).Until(b => host.Frame("ajaxWin").Text != before);
+            var refreshed = new OpenQA.Selenium.Support.UI.WebDriverWait(browser, System.TimeSpan.FromSeconds(10));
+            refreshed.IgnoreExceptionTypes(typeof(StaleElementReferenceException));
+            refreshed.Until(b => host.Frame("ajaxWin").Text != before);
 
             Assert.Single(browser.FindElements(By.CssSelector("#UpdatePanel1 #ajaxWin_container .wdFrame")));
             IWebElement frame = host.Frame("ajaxWin");
