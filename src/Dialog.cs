@@ -432,7 +432,7 @@ namespace DrameTec.Window
             StringBuilder js;
             String ID = this.ID;
             String shortScriptPath;
-            bool pageCheck = true;
+            bool inServerForm = true;
 
 
             myScriptManager = new ScriptManagerHelper(this);
@@ -446,7 +446,7 @@ namespace DrameTec.Window
             }
             catch
             {
-                pageCheck = false;
+                inServerForm = false;
             }
             // During an async callback, the scripts and styles are left out because the page
             // loaded them already. Only the markup and the init script are sent.
@@ -456,7 +456,7 @@ namespace DrameTec.Window
                 shortScriptPath = Page.ClientScript.GetWebResourceUrl(
                     GetBaseInterfaceType(this.GetType()), "DrameTec.Window.resources.scripts.windowcore.js");
                 js.Append("<script type=\"text/javascript\" src=\"" + shortScriptPath + "\"></script>");
-                if (!pageCheck || CheckAjaxPageInheritance())
+                if (!inServerForm || CheckAjaxPageInheritance())
                 {
                     writer.Write(js);
                 }
@@ -467,7 +467,7 @@ namespace DrameTec.Window
                 shortScriptPath = Page.ClientScript.GetWebResourceUrl(
                         GetBaseInterfaceType(this.GetType()), "DrameTec.Window.resources.scripts.dialog.js");
                 js.Append("<script type=\"text/javascript\" src=\"" + shortScriptPath + "\"></script>");
-                if (!pageCheck || CheckAjaxPageInheritance())
+                if (!inServerForm || CheckAjaxPageInheritance())
                 {
                     writer.Write(js);
                 }
@@ -488,7 +488,7 @@ namespace DrameTec.Window
                 // defines it. The style's folder name must therefore be a valid script identifier
                 // that matches the function the script defines.
                 js.Append("<script type='text/javascript'>if (typeof " + styleName + "PreloadImage != \"undefined\") " + styleName + "PreloadImage('" + styleFolder + "');</script>");
-                if (!pageCheck || CheckAjaxPageInheritance())
+                if (!inServerForm || CheckAjaxPageInheritance())
                 {
                     writer.Write(js);
                 }
@@ -524,7 +524,7 @@ namespace DrameTec.Window
             writer.Write("</div>");
             writer.Write("</div>");
 
-            if (!pageCheck || CheckAjaxPageInheritance())
+            if (!inServerForm || CheckAjaxPageInheritance())
             {
                 writer.Write(initScript(ID));
             }

@@ -520,7 +520,7 @@ namespace DrameTec.Window
 			string _html;
 			string _src;
             string _wid = ID;
-			bool _atEADD = true;
+			bool _inServerForm = true;
             myScriptManager = new ScriptManagerHelper(this);
 			// VerifyRenderingInServerForm throws when the control is not inside a server form. In
 			// that case every script is written inline, because startup-script registration needs
@@ -529,7 +529,7 @@ namespace DrameTec.Window
 				Page.VerifyRenderingInServerForm(this);
 			}
 			catch {
-				_atEADD = false;
+				_inServerForm = false;
 			}
             writer.Write("\n\n<!--   obout Window v." + myVersion + "  http://www.obout.example   -->\n\n");
             // During an asynchronous callback, the stylesheet and shared scripts are already on
@@ -545,7 +545,7 @@ namespace DrameTec.Window
                 // Scripts are written inline when there is no server form or when the page derives
                 // from the AJAX page type. Otherwise they are registered as startup scripts keyed
                 // by their source URL, so several windows on one page register each file once.
-                if (!_atEADD || CheckAjaxPageInheritance()) {
+                if (!_inServerForm || CheckAjaxPageInheritance()) {
                     writer.Write(_html);
                 }
                 else {
@@ -559,7 +559,7 @@ namespace DrameTec.Window
                 _src = Page.ClientScript.GetWebResourceUrl(GetBaseInterfaceType(this.GetType()), "DrameTec.Window.resources.scripts.windowcore.js");
                 _html += "<script type=\"text/javascript\" src=\"" + _src + "\"></script>";
 
-                if (!_atEADD || CheckAjaxPageInheritance()) {
+                if (!_inServerForm || CheckAjaxPageInheritance()) {
                     writer.Write(_html);
                 }
                 else {
@@ -591,7 +591,7 @@ namespace DrameTec.Window
                 _src = Page.ClientScript.GetWebResourceUrl(GetBaseInterfaceType(this.GetType()), "DrameTec.Window.resources.scripts.dialog.js");
                 _html += "<script type=\"text/javascript\" src=\"" + _src + "\"></script>";
 
-                if (!_atEADD || CheckAjaxPageInheritance()) {
+                if (!_inServerForm || CheckAjaxPageInheritance()) {
                     writer.Write(_html);
                 }
                 else {
@@ -602,7 +602,7 @@ namespace DrameTec.Window
                 _src = Page.ClientScript.GetWebResourceUrl(GetBaseInterfaceType(this.GetType()), "DrameTec.Window.resources.scripts.builtinwindow.js");
                 _html += "<script type=\"text/javascript\" src=\"" + _src + "\"></script>";
 
-                if (!_atEADD || CheckAjaxPageInheritance()) {
+                if (!_inServerForm || CheckAjaxPageInheritance()) {
                     writer.Write(_html);
                 }
                 else {
@@ -616,7 +616,7 @@ namespace DrameTec.Window
                     _src = Page.ClientScript.GetWebResourceUrl(GetBaseInterfaceType(this.GetType()), "DrameTec.Window.resources.scripts.iwindow.js");
                     _html += "<script type=\"text/javascript\" src=\"" + _src + "\"></script>";
 
-                    if (!_atEADD || CheckAjaxPageInheritance()) {
+                    if (!_inServerForm || CheckAjaxPageInheritance()) {
                         writer.Write(_html);
                     }
                     else {
@@ -677,7 +677,7 @@ namespace DrameTec.Window
 			}
 			writer.Write("</div>");
 			// The init script is keyed by the control ID, so each window registers its own.
-			if (!_atEADD || CheckAjaxPageInheritance()) {
+			if (!_inServerForm || CheckAjaxPageInheritance()) {
 				writer.Write(initScript(ID));
 			}
 			else {
