@@ -428,7 +428,7 @@ namespace DrameTec.Window
 		#region Public Methods
 
 		/// <summary>
-		/// RaisePotsBackData
+		/// RaisePostDataChangedEvent
 		/// </summary>
 		public void RaisePostDataChangedEvent() {}
 		/// <summary>
@@ -441,7 +441,7 @@ namespace DrameTec.Window
 			// NORMAL mode.
 			string mode = postCollection["h_" + ID + "_mode"];
 			switch (mode) {
-				case "nornal":
+				case "normal":
 					InitialMode = InitialModes.NORMAL;
 					break;
 				case "maximize":
@@ -468,7 +468,7 @@ namespace DrameTec.Window
 			Url = (postCollection["h_" + ID + "_url"]!="__null")?postCollection["h_" + ID + "_url"]:null;
 			// Only the exact text "1" counts as visible. A missing field or any other value makes
 			// the window hidden on load.
-			VisibleOnLoad = (postCollection["h_" + ID + "_visible"]=="1")?true:false;
+			VisibleOnLoad = postCollection["h_" + ID + "_visible"]=="1";
 			// The z-order is kept only in this field and not in view state. It is written back
 			// unchanged in OnPreRender, so it is empty until the client first posts it.
 			hzIndex = postCollection["h_" + ID + "_zIndex"];		
