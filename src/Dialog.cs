@@ -430,7 +430,6 @@ namespace DrameTec.Window
         protected override void Render(HtmlTextWriter writer)
         {
             StringBuilder js;
-            String ID = this.ID;
             String shortScriptPath;
             bool inServerForm = true;
 

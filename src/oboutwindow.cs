@@ -519,7 +519,6 @@ namespace DrameTec.Window
 		protected override void Render(HtmlTextWriter writer) {
 			string _html;
 			string _src;
-            string _wid = ID;
 			bool _inServerForm = true;
             myScriptManager = new ScriptManagerHelper(this);
 			// VerifyRenderingInServerForm throws when the control is not inside a server form. In
@@ -631,13 +630,13 @@ namespace DrameTec.Window
 			// the iframe branch instead of the inline one.
 			if (lExpManager.checkExpired() != 1) Url = "";
 
-			writer.Write("<div id='{0}'>", _wid + "_container");
+			writer.Write("<div id='{0}'>", ID + "_container");
 		
 			// With no Url, child controls render inside a hidden content div. The extra "_back"
 			// iframe is rendered alongside them.
 			if (Url==null) {
-				writer.Write("<div id='{0}' style='display:none;'>", _wid + "_content");
-				writer.Write("<iframe id='{0}' src='javascript:false;' style='display:none;'></iframe>", _wid + "_back");
+				writer.Write("<div id='{0}' style='display:none;'>", ID + "_content");
+				writer.Write("<iframe id='{0}' src='javascript:false;' style='display:none;'></iframe>", ID + "_back");
 
 			
 			switch (lExpManager.checkExpired())
@@ -673,7 +672,7 @@ namespace DrameTec.Window
 					case OverflowStyles.SCROLL: _over = "yes"; break;
 				}
 
-				writer.Write("<iframe id='{0}' src='javascript:false;' style='display:none;' scrolling='{1}' frameborder='0' ></iframe>", _wid+"_ct", _over);
+				writer.Write("<iframe id='{0}' src='javascript:false;' style='display:none;' scrolling='{1}' frameborder='0' ></iframe>", ID+"_ct", _over);
 			}
 			writer.Write("</div>");
 			// The init script is keyed by the control ID, so each window registers its own.
