@@ -473,13 +473,14 @@ namespace DrameTec.Window
                 else
                     myScriptManager.RegisterStartupScript(this, shortScriptPath, js.ToString(), false);
 
+                // An empty style falls back to the "default" style, for the style sheet and the style script.
+                String styleName = Style == "" ? "default" : Style;
                 // With an empty style this gives "/default/default.css". The root folder is empty,
                 // but a leading slash is still written.
-                writer.Write(@"<link rel='StyleSheet' media='all' type='text/css' href='{0}'>", this.StyleRootFolder + "/" + (Style == "" ? "default" : Style) + "/" + (Style == "" ? "default" : Style) + ".css");
+                writer.Write(@"<link rel='StyleSheet' media='all' type='text/css' href='{0}'>", this.StyleRootFolder + "/" + styleName + "/" + styleName + ".css");
 
                 js = new StringBuilder();
-                // An empty style falls back to the "default" style, in the folder of the style sheet above.
-                String styleName = Style == "" ? "default" : Style;
+                // The style script comes from the folder of the style sheet above.
                 String styleFolder = Style == "" ? this.StyleRootFolder + "/default" : this.StyleFolder;
                 shortScriptPath = styleFolder + "/" + styleName + ".js";
                 js.Append("<script type='text/javascript' src='" + shortScriptPath + "'></script>");
